@@ -1,0 +1,15 @@
+namespace PotterySaas.Application.Common;
+
+/// <summary>
+/// Setters live on the interface so request setup can fill the context that services later read.
+/// </summary>
+public interface ICurrentTenantService
+{
+    Guid?  TenantId      { get; }
+    string? TenantSlug   { get; }
+    bool   IsSuperAdmin  { get; }
+    Guid?  UserId        { get; }
+    string? Role         { get; }
+    void   SetTenant(Guid? tenantId, string? tenantSlug);
+    void   SetUser(Guid? userId, string? role);
+}
