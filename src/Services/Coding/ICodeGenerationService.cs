@@ -15,6 +15,7 @@ public record CodeGenerationInput(
 public interface ICodeGenerationService
 {
     /// <summary>
+    /// Builds a product code from the given input.
     /// Generates a product code using the formula: {CreatorCode}{TypePrefix}{SizePrefix}-{Number}
     /// Example: "PTR2SMALL-0001"
     /// </summary>

@@ -28,6 +28,7 @@ public interface IPriceCalculationService
 {
     /// <summary>
     /// Calculates the suggested selling price based on base price and multipliers.
+    /// Synchronous; pricing needs no I/O.
     /// </summary>
     /// <param name="input">The calculation inputs.</param>
     /// <returns>The calculation result with price breakdown.</returns>

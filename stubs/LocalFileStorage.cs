@@ -1,0 +1,33 @@
+// Stand-in for the cloud file bucket: files stay on local disk under Storage:Root, and the
+// program serves them at /uploads.
+using PotterySaas.Application.Common;
+
+namespace PotterySaas.Stubs;
+
+public class LocalFileStorage(IConfiguration config) : IFileStorage
+{
+    public string Root { get; } = Path.GetFullPath(config["Storage:Root"] ?? "uploads");
+
+    public Task<PresignedUploadResult> GetUploadUrlAsync(string tenantSlug, string fileName, string contentType, CancellationToken cancellationToken = default)
+    {
+        var key = $"{tenantSlug}/{Guid.NewGuid()}{Path.GetExtension(fileName)}";
+        var url = $"/uploads/{key}";
+        return Task.FromResult(new PresignedUploadResult { UploadUrl = url, PublicUrl = url, StorageKey = key });
+    }
+
+    public async Task<PresignedUploadResult> SaveAsync(string tenantSlug, string fileName, string contentType, Stream content, CancellationToken cancellationToken = default)
+    {
+        var result = await GetUploadUrlAsync(tenantSlug, fileName, contentType, cancellationToken);
+        var path = Path.Combine(Root, result.StorageKey);
+        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+        await using var file = File.Create(path);
+        await content.CopyToAsync(file, cancellationToken);
+        return result;
+    }
+
+    public Task DeleteAsync(string storageKey, CancellationToken cancellationToken = default)
+    {
+        File.Delete(Path.Combine(Root, storageKey));
+        return Task.CompletedTask;
+    }
+}
