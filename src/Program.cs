@@ -6,7 +6,11 @@ using Microsoft.Extensions.FileProviders;
 using Microsoft.IdentityModel.Tokens;
 using PotterySaas.Application.Common;
 using PotterySaas.Application.Dtos.Auth;
+using PotterySaas.Application.Dtos.TenantSettingsDtos;
+using PotterySaas.Application.Dtos.Tenants;
 using PotterySaas.Application.Services.Auth;
+using PotterySaas.Application.Services.Tenants;
+using PotterySaas.Application.Services.TenantSettingsService;
 using PotterySaas.Domain.Entities;
 using PotterySaas.Infrastructure;
 using PotterySaas.Stubs;
@@ -21,6 +25,8 @@ services.AddSingleton<LocalFileStorage>();
 services.AddSingleton<IFileStorage>(sp => sp.GetRequiredService<LocalFileStorage>());
 services.AddSingleton<IJwtTokenGenerator, JwtTokenGenerator>();
 services.AddScoped<IAuthService, AuthService>();
+services.AddScoped<ITenantService, TenantService>();
+services.AddScoped<ITenantSettingsService, TenantSettingsService>();
 services.AddAuthorization();
 services.AddAuthentication(JwtBearerDefaults.AuthenticationScheme).AddJwtBearer(o =>
 {
@@ -89,5 +95,13 @@ api.MapPost("/auth/request-otp", (OtpRequestDto dto, IAuthService auth, ICurrent
     auth.RequestOtpAsync(current.TenantId, dto.PhoneNumber));
 api.MapPost("/auth/verify-otp", (OtpVerifyDto dto, IAuthService auth, ICurrentTenantService current) =>
     auth.VerifyOtpAsync(current.TenantId, dto.PhoneNumber, dto.Code));
+
+var secured = api.MapGroup("").RequireAuthorization();
+secured.MapGet("/tenants", (ITenantService tenants) => tenants.GetAllAsync());
+secured.MapPost("/tenants", (CreateTenantDto dto, ITenantService tenants) => tenants.CreateAsync(dto));
+secured.MapPut("/tenants/{id}", (Guid id, UpdateTenantDto dto, ITenantService tenants) => tenants.UpdateAsync(id, dto));
+
+secured.MapGet("/settings", (ITenantSettingsService settings) => settings.GetAsync());
+secured.MapPut("/settings", (UpdateTenantSettingsDto dto, ITenantSettingsService settings) => settings.UpdateAsync(dto));
 
 app.Run();

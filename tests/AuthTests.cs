@@ -24,5 +24,8 @@ public class AuthTests(TestApp app) : IClassFixture<TestApp>
         var auth = (await verify.EnsureSuccessStatusCode().Content.ReadFromJsonAsync<AuthResultDto>())!;
         Assert.Equal("SuperAdmin", auth.User.Role);
         Assert.True(auth.ExpiresAt > DateTime.UtcNow);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync("/api/tenants")).StatusCode);
+        client.DefaultRequestHeaders.Authorization = new("Bearer", auth.Token);
+        (await client.GetAsync("/api/tenants")).EnsureSuccessStatusCode();
     }
 }
