@@ -1,18 +1,11 @@
 using System.Security.Claims;
-using System.Text;
-using Microsoft.AspNetCore.Authentication.JwtBearer;
-using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.FileProviders;
-using Microsoft.IdentityModel.Tokens;
-using PotterySaas.Application.Common;
 using PotterySaas.Application.Dtos.Auth;
 using PotterySaas.Application.Dtos.TenantSettingsDtos;
 using PotterySaas.Application.Dtos.Tenants;
 using PotterySaas.Application.Services.Auth;
-using PotterySaas.Application.Services.Tenants;
 using PotterySaas.Application.Services.TenantSettingsService;
-using PotterySaas.Domain.Entities;
-using PotterySaas.Infrastructure;
+using PotterySaas.Application.Services.Tenants;
 using PotterySaas.Stubs;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -21,21 +14,19 @@ var services = builder.Services;
 services.AddDbContext<AppDbContext>(o => o.UseNpgsql(config.GetConnectionString("Default")));
 services.AddScoped<ICurrentTenantService, CurrentTenantService>();
 services.AddSingleton<ISmsSender, SmsSenderStub>();
-services.AddSingleton<LocalFileStorage>();
-services.AddSingleton<IFileStorage>(sp => sp.GetRequiredService<LocalFileStorage>());
-services.AddSingleton<IJwtTokenGenerator, JwtTokenGenerator>();
-services.AddScoped<IAuthService, AuthService>();
-services.AddScoped<ITenantService, TenantService>();
-services.AddScoped<ITenantSettingsService, TenantSettingsService>();
+var files = new LocalFileStorage(config);
+services.AddSingleton<IFileStorage>(files);
+// Each service stands beside its interface I{Name}.
+foreach (var type in typeof(Program).Assembly.GetTypes().Where(t => t.Namespace?.Contains(".Services") == true))
+    if (type.GetInterface("I" + type.Name) is { } contract) services.AddScoped(contract, type);
 services.AddAuthorization();
-services.AddAuthentication(JwtBearerDefaults.AuthenticationScheme).AddJwtBearer(o =>
+services.AddAuthentication().AddJwtBearer(o =>
 {
     o.MapInboundClaims = false;
-    o.TokenValidationParameters = new TokenValidationParameters
+    o.TokenValidationParameters = new()
     {
-        ValidIssuer = config["Jwt:Issuer"],
-        ValidateAudience = false,
-        IssuerSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(config["Jwt:Key"]!))
+        ValidIssuer = config["Jwt:Issuer"], ValidateAudience = false,
+        IssuerSigningKey = JwtTokenGenerator.SigningKey(config)
     };
 });
 
@@ -45,38 +36,29 @@ using (var scope = app.Services.CreateScope())
     var db = scope.ServiceProvider.GetRequiredService<AppDbContext>();
     db.Database.EnsureCreated();
     if (!db.Users.Any(u => u.Role == "SuperAdmin"))
-    {
-        db.Users.Add(new User
-        {
-            PhoneNumber = config["SuperAdmin:PhoneNumber"]!, FullName = config["SuperAdmin:FullName"] ?? "", Role = "SuperAdmin"
-        });
-        db.SaveChanges();
-    }
+        db.Users.Add(new User { PhoneNumber = config["SuperAdmin:PhoneNumber"]!, FullName = config["SuperAdmin:FullName"]!, Role = "SuperAdmin" });
+    db.SaveChanges();
 }
 
-var uploads = app.Services.GetRequiredService<LocalFileStorage>().Root;
-Directory.CreateDirectory(uploads);
-app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(uploads), RequestPath = "/uploads" });
+Directory.CreateDirectory(files.Root);
+app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(files.Root), RequestPath = "/uploads" });
 app.Use(async (context, next) =>
 {
     try { await next(); }
     catch (Exception e) when (e is BusinessRuleException or ForbiddenException or NotFoundException or RateLimitException)
     {
-        context.Response.StatusCode = e switch
-        {
-            BusinessRuleException => 400, ForbiddenException => 403, NotFoundException => 404, _ => 429
-        };
+        context.Response.StatusCode = e switch { BusinessRuleException => 400, ForbiddenException => 403, NotFoundException => 404, _ => 429 };
         await context.Response.WriteAsJsonAsync(new { error = e.Message });
     }
 });
-app.UseAuthentication();
+// The host runs authentication before these, so the token's claims are read here.
 app.Use(async (context, next) =>
 {
     var current = context.RequestServices.GetRequiredService<ICurrentTenantService>();
     var user = context.User;
-    if (user.Identity?.IsAuthenticated == true)
+    if (user.FindFirstValue("sub") is { } userId)
     {
-        current.SetUser(Guid.Parse(user.FindFirstValue("sub")!), user.FindFirstValue("role"));
+        current.SetUser(Guid.Parse(userId), user.FindFirstValue("role"));
         if (user.FindFirstValue("tenant_id") is { } tenantId)
             current.SetTenant(Guid.Parse(tenantId), user.FindFirstValue("tenant_slug"));
     }
@@ -88,20 +70,18 @@ app.Use(async (context, next) =>
     }
     await next();
 });
-app.UseAuthorization();
 
-var api = app.MapGroup("/api");
+var api = app.MapGroup("/api").RequireAuthorization();
 api.MapPost("/auth/request-otp", (OtpRequestDto dto, IAuthService auth, ICurrentTenantService current) =>
-    auth.RequestOtpAsync(current.TenantId, dto.PhoneNumber));
+    auth.RequestOtpAsync(current.TenantId, dto.PhoneNumber)).AllowAnonymous();
 api.MapPost("/auth/verify-otp", (OtpVerifyDto dto, IAuthService auth, ICurrentTenantService current) =>
-    auth.VerifyOtpAsync(current.TenantId, dto.PhoneNumber, dto.Code));
+    auth.VerifyOtpAsync(current.TenantId, dto.PhoneNumber, dto.Code)).AllowAnonymous();
 
-var secured = api.MapGroup("").RequireAuthorization();
-secured.MapGet("/tenants", (ITenantService tenants) => tenants.GetAllAsync());
-secured.MapPost("/tenants", (CreateTenantDto dto, ITenantService tenants) => tenants.CreateAsync(dto));
-secured.MapPut("/tenants/{id}", (Guid id, UpdateTenantDto dto, ITenantService tenants) => tenants.UpdateAsync(id, dto));
+api.MapGet("/tenants", (ITenantService tenants) => tenants.GetAllAsync());
+api.MapPost("/tenants", (CreateTenantDto dto, ITenantService tenants) => tenants.CreateAsync(dto));
+api.MapPut("/tenants/{id}", (Guid id, UpdateTenantDto dto, ITenantService tenants) => tenants.UpdateAsync(id, dto));
 
-secured.MapGet("/settings", (ITenantSettingsService settings) => settings.GetAsync());
-secured.MapPut("/settings", (UpdateTenantSettingsDto dto, ITenantSettingsService settings) => settings.UpdateAsync(dto));
+api.MapGet("/settings", (ITenantSettingsService settings) => settings.GetAsync());
+api.MapPut("/settings", (UpdateTenantSettingsDto dto, ITenantSettingsService settings) => settings.UpdateAsync(dto));
 
 app.Run();

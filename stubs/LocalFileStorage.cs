@@ -1,7 +1,4 @@
-// Stand-in for the cloud file bucket: files stay on local disk under Storage:Root, and the
-// program serves them at /uploads.
-using PotterySaas.Application.Common;
-
+// Stand-in for the cloud file bucket: files stay on disk under Storage:Root, served at /uploads.
 namespace PotterySaas.Stubs;
 
 public class LocalFileStorage(IConfiguration config) : IFileStorage
@@ -11,17 +8,16 @@ public class LocalFileStorage(IConfiguration config) : IFileStorage
     public Task<PresignedUploadResult> GetUploadUrlAsync(string tenantSlug, string fileName, string contentType, CancellationToken cancellationToken = default)
     {
         var key = $"{tenantSlug}/{Guid.NewGuid()}{Path.GetExtension(fileName)}";
-        var url = $"/uploads/{key}";
-        return Task.FromResult(new PresignedUploadResult { UploadUrl = url, PublicUrl = url, StorageKey = key });
+        return Task.FromResult(new PresignedUploadResult { UploadUrl = "/uploads/" + key, PublicUrl = "/uploads/" + key, StorageKey = key });
     }
 
     public async Task<PresignedUploadResult> SaveAsync(string tenantSlug, string fileName, string contentType, Stream content, CancellationToken cancellationToken = default)
     {
-        var result = await GetUploadUrlAsync(tenantSlug, fileName, contentType, cancellationToken);
+        var result = await GetUploadUrlAsync(tenantSlug, fileName, contentType);
         var path = Path.Combine(Root, result.StorageKey);
         Directory.CreateDirectory(Path.GetDirectoryName(path)!);
         await using var file = File.Create(path);
-        await content.CopyToAsync(file, cancellationToken);
+        await content.CopyToAsync(file);
         return result;
     }
 

@@ -1,6 +1,4 @@
 // Stand-in for the SMS gateway: no text is sent; the code is written to the log (the console).
-using PotterySaas.Application.Common;
-
 namespace PotterySaas.Stubs;
 
 public class SmsSenderStub(ILogger<SmsSenderStub> logger) : ISmsSender

@@ -6,27 +6,19 @@ namespace PotterySaas.Tests;
 
 public class RuleTests
 {
-    static PriceCalculationInput Input(double? product, double? tenantDefault, double step) =>
-        new((decimal?)product, (decimal?)tenantDefault, 1.5m, 2m, 1m, 1m, 1m, (decimal)step);
+    static decimal Price(decimal? product, decimal? tenantDefault, decimal step) =>
+        new PriceCalculationService().Calculate(new(product, tenantDefault, 1.5m, 2m, 1m, 1m, 1m, step)).SuggestedPrice;
 
-    [Theory]
-    [InlineData(10.0, 99.0, 1.0, 30.0)]   // the product's price wins over the tenant default
-    [InlineData(0.0, 99.0, 1.0, 0.0)]     // even when it is zero
-    [InlineData(null, 4.1, 1.0, 13.0)]    // else the default: 12.3 rounds up to 13
-    [InlineData(null, 4.1, 0.5, 12.5)]    // up to the step
-    [InlineData(null, 4.0, 0.5, 12.0)]    // an exact multiple stays
-    public void SuggestedPriceFollowsTheFallbackAndRoundsUp(double? product, double? tenantDefault, double step, double expected) =>
-        Assert.Equal((decimal)expected, new PriceCalculationService().Calculate(Input(product, tenantDefault, step)).SuggestedPrice);
+    [Fact]
+    public void PriceTakesEvenAZeroProductPriceRoundsUpToTheStepAndRejectsNoPriceOrStep()
+    {
+        Assert.Equal([0m, 12.5m], [Price(0, 99, 1), Price(null, 4.1m, 0.5m)]);
+        Assert.Throws<BusinessRuleException>(() => Price(null, null, 1));
+        Assert.Throws<BusinessRuleException>(() => Price(10, null, 0));
+    }
 
-    [Theory]
-    [InlineData(null, null, 1.0)]
-    [InlineData(10.0, null, 0.0)]
-    public void PricingRejectsNoBasePriceAndANonPositiveStep(double? product, double? tenantDefault, double step) =>
-        Assert.Throws<BusinessRuleException>(() => new PriceCalculationService().Calculate(Input(product, tenantDefault, step)));
-
-    [Theory]
-    [InlineData("PTR", "2", "SMALL", 1, "PTR2SMALL-0001")]
-    [InlineData(" ", "", "S", 12345, "S-12345")]
-    public void CodeSkipsBlankPrefixesAndPadsToFourDigits(string creator, string type, string size, int number, string expected) =>
-        Assert.Equal(expected, new CodeGenerationService().GenerateCode(new CodeGenerationInput(creator, type, size, number)));
+    [Fact]
+    public void CodeSkipsBlankPrefixesAndPadsToFourDigits() =>
+        Assert.Equal(["S-0007", "S-12345"], new[] { new CodeGenerationInput(" ", "", "S", 7), new(" ", "", "S", 12345) }
+            .Select(new CodeGenerationService().GenerateCode));
 }

@@ -12,4 +12,5 @@ public interface ICurrentTenantService
     string? Role         { get; }
     void   SetTenant(Guid? tenantId, string? tenantSlug);
     void   SetUser(Guid? userId, string? role);
+    Guid   RequireTenantId() => TenantId ?? throw new ForbiddenException("This action needs a tenant.");
 }

@@ -1,5 +1,3 @@
-using Microsoft.EntityFrameworkCore;
-using PotterySaas.Domain.Entities;
 
 namespace PotterySaas.Infrastructure;
 
@@ -14,7 +12,6 @@ public class AppDbContext(DbContextOptions<AppDbContext> options) : DbContext(op
     public DbSet<ProductImage> ProductImages => Set<ProductImage>();
     public DbSet<Customer> Customers => Set<Customer>();
     public DbSet<Invoice> Invoices => Set<Invoice>();
-    public DbSet<InvoiceItem> InvoiceItems => Set<InvoiceItem>();
 
     protected override void OnModelCreating(ModelBuilder modelBuilder) =>
         modelBuilder.Entity<Tenant>().HasIndex(t => t.Slug).IsUnique();

@@ -2,7 +2,6 @@ using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using System.Text;
 using Microsoft.IdentityModel.Tokens;
-using PotterySaas.Domain.Entities;
 
 namespace PotterySaas.Application.Services.Auth;
 
@@ -11,15 +10,12 @@ public class JwtTokenGenerator(IConfiguration config) : IJwtTokenGenerator
     public (string Token, DateTime ExpiresAt) GenerateToken(User user)
     {
         var expiresAt = DateTime.UtcNow.AddMinutes(config.GetValue<int>("Jwt:ExpiresMinutes"));
-        var claims = new List<Claim> { new("sub", user.Id.ToString()), new("role", user.Role) };
-        if (user.Tenant != null)
-        {
-            claims.Add(new("tenant_id", user.Tenant.Id.ToString()));
-            claims.Add(new("tenant_slug", user.Tenant.Slug));
-        }
-        var key = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(config["Jwt:Key"]!));
+        List<Claim> claims = [new("sub", user.Id.ToString()), new("role", user.Role)];
+        if (user.Tenant != null) claims.AddRange([new("tenant_id", user.Tenant.Id.ToString()), new("tenant_slug", user.Tenant.Slug)]);
         var token = new JwtSecurityToken(config["Jwt:Issuer"], null, claims, null, expiresAt,
-            new SigningCredentials(key, SecurityAlgorithms.HmacSha256));
+            new SigningCredentials(SigningKey(config), SecurityAlgorithms.HmacSha256));
         return (new JwtSecurityTokenHandler().WriteToken(token), expiresAt);
     }
+
+    public static SymmetricSecurityKey SigningKey(IConfiguration config) => new(Encoding.UTF8.GetBytes(config["Jwt:Key"]!));
 }
