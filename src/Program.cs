@@ -1,9 +1,13 @@
 using System.Security.Claims;
 using Microsoft.Extensions.FileProviders;
 using PotterySaas.Application.Dtos.Auth;
+using PotterySaas.Application.Dtos.Definitions;
+using PotterySaas.Application.Dtos.Products;
 using PotterySaas.Application.Dtos.TenantSettingsDtos;
 using PotterySaas.Application.Dtos.Tenants;
 using PotterySaas.Application.Services.Auth;
+using PotterySaas.Application.Services.Definitions;
+using PotterySaas.Application.Services.Products;
 using PotterySaas.Application.Services.TenantSettingsService;
 using PotterySaas.Application.Services.Tenants;
 using PotterySaas.Stubs;
@@ -83,5 +87,28 @@ api.MapPut("/tenants/{id}", (Guid id, UpdateTenantDto dto, ITenantService tenant
 
 api.MapGet("/settings", (ITenantSettingsService settings) => settings.GetAsync());
 api.MapPut("/settings", (UpdateTenantSettingsDto dto, ITenantSettingsService settings) => settings.UpdateAsync(dto));
+
+api.MapGet("/definitions", (string type, IDefinitionService definitions) => definitions.GetAllAsync(type));
+api.MapPost("/definitions", (CreateDefinitionDto dto, IDefinitionService definitions) => definitions.CreateAsync(dto));
+api.MapPut("/definitions/{id}", (Guid id, UpdateDefinitionDto dto, IDefinitionService definitions) =>
+    definitions.UpdateAsync(id, dto));
+api.MapDelete("/definitions/{id}", (Guid id, IDefinitionService definitions) => definitions.DeleteAsync(id));
+
+api.MapGet("/products", ([AsParameters] ProductFilterDto filter, IProductService products) => products.GetAllAsync(filter));
+api.MapGet("/products/export", async ([AsParameters] ProductFilterDto filter, IProductService products) =>
+    Results.File(await products.ExportToExcelAsync(filter),
+        "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "products.xlsx"));
+api.MapGet("/products/{id}", (Guid id, IProductService products) => products.GetByIdAsync(id));
+api.MapPost("/products", (CreateProductDto dto, IProductService products) => products.CreateAsync(dto));
+api.MapPut("/products/{id}", (Guid id, UpdateProductDto dto, IProductService products) => products.UpdateAsync(id, dto));
+api.MapDelete("/products/{id}", (Guid id, IProductService products) => products.DeleteAsync(id));
+api.MapPost("/products/{id}/images", async (Guid id, HttpRequest request, IProductService products) =>
+{
+    var form = await request.ReadFormAsync();
+    var file = form.Files["file"]!;
+    return await products.AddImageAsync(id, form["angle"].ToString(), file.FileName, file.ContentType, file.OpenReadStream());
+});
+api.MapDelete("/products/{id}/images/{imageId}", (Guid id, Guid imageId, IProductService products) =>
+    products.DeleteImageAsync(id, imageId));
 
 app.Run();

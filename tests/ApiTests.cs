@@ -1,10 +1,13 @@
 using System.Net.Http.Json;
+using ClosedXML.Excel;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using PotterySaas.Application.Common;
 using PotterySaas.Application.Dtos.Auth;
+using PotterySaas.Application.Dtos.Definitions;
+using PotterySaas.Application.Dtos.Products;
 using PotterySaas.Application.Dtos.TenantSettingsDtos;
 using PotterySaas.Application.Dtos.Tenants;
 using PotterySaas.Infrastructure;
@@ -33,6 +36,42 @@ public class ApiTests(TestApp app) : IClassFixture<TestApp>
         await admin.PutAsJsonAsync("/api/settings", new UpdateTenantSettingsDto(40, 5, "X"));
         Assert.Equal(new(40, 5, "X"), await admin.GetFromJsonAsync<TenantSettingsDto>("/api/settings"));
     }
+
+    [Fact]
+    public async Task DefinitionsAreListedByTypeInOrderChangedAndDeleted()
+    {
+        var (admin, _) = await app.Shop();
+        var small = await TestApp.Define(admin, "Size", "Small");
+        await TestApp.Define(admin, "Size", "Big");
+        await TestApp.Define(admin, "Type");
+        await admin.PutAsJsonAsync($"/api/definitions/{small}", new UpdateDefinitionDto("Tiny", 2, "T", -1, true));
+        Assert.Equal(["Tiny", "Big", "S"], (await admin.GetFromJsonAsync<List<DefinitionDto>>("/api/definitions?type=Size"))!.Select(d => d.Name));
+        await admin.DeleteAsync($"/api/definitions/{small}");
+        Assert.Equal(404, await admin.DeleteAsync($"/api/definitions/{small}").Status());
+    }
+
+    [Fact]
+    public async Task ProductsArePricedCodedFilteredExportedGivenImagesAndDeleted()
+    {
+        var (admin, vase) = await app.Shop();
+        vase = vase with { BasePrice = null };
+        Assert.Equal(400, await admin.PostAsJsonAsync("/api/products", vase).Status());
+        await admin.PutAsJsonAsync("/api/settings", new UpdateTenantSettingsDto(20, 5, null));
+        var first = await admin.PostAsJsonAsync("/api/products", vase).Read<ProductDto>();
+        var jug = await admin.PostAsJsonAsync("/api/products", vase with { Name = "Jug", BasePrice = 4 }).Read<ProductDto>();
+        var bowl = await admin.PutAsJsonAsync($"/api/products/{first.Id}", vase with { Name = "Bowl" }).Read<ProductDto>();
+        Assert.Equal(("ABVS-0001", 70m, "ABVS-0002", 15m, "ABVS-0001"), (first.Code, first.SuggestedPrice, jug.Code, jug.SuggestedPrice, bowl.Code));
+        Assert.Equal("Jug", (await admin.GetFromJsonAsync<List<ProductListItemDto>>("/api/products?status=Available&search=02"))!.Single().Name);
+        var sheet = new XLWorkbook(new MemoryStream(await admin.GetByteArrayAsync("/api/products/export?search=02"))).Worksheet(1);
+        Assert.Equal(("Code", "ABVS-0002", 15m), (sheet.Cell(1, 1).GetString(), sheet.Cell(2, 1).GetString(), sheet.Cell(2, 9).GetValue<decimal>()));
+        var form = new MultipartFormDataContent { { new StringContent("front"), "angle" }, { new ByteArrayContent([1, 2]), "file", "a.jpg" } };
+        var image = await admin.PostAsync($"/api/products/{jug.Id}/images", form).Read<ProductImageDto>();
+        Assert.Equal([1, 2], await admin.GetByteArrayAsync(image.S3Url));
+        await admin.DeleteAsync($"/api/products/{jug.Id}/images/{image.Id}");
+        Assert.Equal(404, await admin.GetAsync(image.S3Url).Status());
+        await admin.DeleteAsync($"/api/products/{jug.Id}");
+        Assert.Equal(404, await admin.GetAsync($"/api/products/{jug.Id}").Status());
+    }
 }
 
 // The back end on its own database, dropped at the end; it keeps the texted codes.
@@ -59,6 +98,20 @@ public class TestApp : WebApplicationFactory<Program>, ISmsSender
     }
 
     public async Task<HttpClient> SuperAdmin() => superAdmin ??= await Login("+10000000000");
+
+    // A new tenant's admin and a product priced 10 of new definitions: multipliers 1.5 × 2 × 1.1, code ABVS.
+    public async Task<(HttpClient, CreateProductDto)> Shop()
+    {
+        var slug = Guid.NewGuid().ToString("N");
+        await (await SuperAdmin()).PostAsJsonAsync("/api/tenants", new CreateTenantDto(slug, "", "", slug, "", "+3"));
+        var admin = await Login("+3", slug);
+        return (admin, new("Vase", await Define(admin, "Size", "S", 1.5m, "S"), await Define(admin, "Type", "V", 2, "V"),
+            await Define(admin, "Method"), await Define(admin, "Material"), await Define(admin, "Creator", "Ann", 1.1m, "AB"),
+            await Define(admin, "Place", "Shop"), await Define(admin, "Status", "Available"), 30, 20, 10, null));
+    }
+
+    public static async Task<Guid> Define(HttpClient admin, string type, string name = "Ann", decimal multiplier = 1, string prefix = "") =>
+        (await admin.PostAsJsonAsync("/api/definitions", new CreateDefinitionDto(type, name, multiplier, prefix, 0, true)).Read<DefinitionDto>()).Id;
 
     public override async ValueTask DisposeAsync()
     {
