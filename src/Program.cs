@@ -1,12 +1,17 @@
 using System.Security.Claims;
 using Microsoft.Extensions.FileProviders;
 using PotterySaas.Application.Dtos.Auth;
+using PotterySaas.Application.Dtos.Customers;
 using PotterySaas.Application.Dtos.Definitions;
+using PotterySaas.Application.Dtos.Invoices;
 using PotterySaas.Application.Dtos.Products;
 using PotterySaas.Application.Dtos.TenantSettingsDtos;
 using PotterySaas.Application.Dtos.Tenants;
 using PotterySaas.Application.Services.Auth;
+using PotterySaas.Application.Services.Customers;
+using PotterySaas.Application.Services.Dashboard;
 using PotterySaas.Application.Services.Definitions;
+using PotterySaas.Application.Services.Invoices;
 using PotterySaas.Application.Services.Products;
 using PotterySaas.Application.Services.TenantSettingsService;
 using PotterySaas.Application.Services.Tenants;
@@ -110,5 +115,18 @@ api.MapPost("/products/{id}/images", async (Guid id, HttpRequest request, IProdu
 });
 api.MapDelete("/products/{id}/images/{imageId}", (Guid id, Guid imageId, IProductService products) =>
     products.DeleteImageAsync(id, imageId));
+
+api.MapGet("/customers", async (string phone, ICustomerService customers) =>
+    await customers.FindByPhoneAsync(phone) ?? throw new NotFoundException("No customer has this phone number."));
+api.MapPost("/customers", (CreateCustomerDto dto, ICustomerService customers) => customers.CreateAsync(dto));
+
+api.MapGet("/invoices", (IInvoiceService invoices) => invoices.GetAllAsync());
+api.MapGet("/invoices/{id}", (Guid id, IInvoiceService invoices) => invoices.GetByIdAsync(id));
+api.MapPost("/invoices", (CreateInvoiceDto dto, IInvoiceService invoices, ICurrentTenantService current) =>
+    invoices.CreateAsync(dto, current.UserId!.Value));
+api.MapPost("/invoices/{id}/cancel", (Guid id, IInvoiceService invoices, ICurrentTenantService current) =>
+    invoices.CancelAsync(id, current.UserId!.Value));
+
+api.MapGet("/dashboard", (IDashboardService dashboard) => dashboard.GetSummaryAsync());
 
 app.Run();

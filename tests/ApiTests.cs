@@ -6,7 +6,10 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using PotterySaas.Application.Common;
 using PotterySaas.Application.Dtos.Auth;
+using PotterySaas.Application.Dtos.Customers;
+using PotterySaas.Application.Dtos.Dashboard;
 using PotterySaas.Application.Dtos.Definitions;
+using PotterySaas.Application.Dtos.Invoices;
 using PotterySaas.Application.Dtos.Products;
 using PotterySaas.Application.Dtos.TenantSettingsDtos;
 using PotterySaas.Application.Dtos.Tenants;
@@ -71,6 +74,37 @@ public class ApiTests(TestApp app) : IClassFixture<TestApp>
         Assert.Equal(404, await admin.GetAsync(image.S3Url).Status());
         await admin.DeleteAsync($"/api/products/{jug.Id}");
         Assert.Equal(404, await admin.GetAsync($"/api/products/{jug.Id}").Status());
+    }
+
+    [Fact]
+    public async Task CustomersAreFoundByPhoneAndInvoicesIssuedListedAndCanceledOnce()
+    {
+        var (admin, vase) = await app.Shop();
+        var a = await admin.PostAsJsonAsync("/api/products", vase).Read<ProductDto>();
+        Assert.Equal(404, await admin.GetAsync("/api/customers?phone=5").Status());
+        var eve = await admin.PostAsJsonAsync("/api/customers", new CreateCustomerDto("Eve", "5")).Read<CustomerDto>();
+        Assert.Equal(eve.Id, (await admin.GetFromJsonAsync<CustomerDto>("/api/customers?phone=5"))!.Id);
+        Assert.Equal(400, await admin.PostAsJsonAsync("/api/invoices", new CreateInvoiceDto("7", "Max", [])).Status());
+
+        var invoice = await admin.PostAsJsonAsync("/api/invoices", new CreateInvoiceDto("7", "Max", [new(a.Id, 3), new(a.Id, 4)])).Read<InvoiceDto>();
+        Assert.Equal((7m, "Max", a.Code), (invoice.TotalPrice, invoice.CustomerName, invoice.Items[0].ProductCode));
+        Assert.Equal(2, (await admin.GetFromJsonAsync<List<InvoiceListItemDto>>("/api/invoices"))!.Single().ItemCount);
+        var url = $"/api/invoices/{invoice.Id}";
+        await admin.PostAsync(url + "/cancel", null);
+        Assert.Equal("Canceled", (await admin.GetFromJsonAsync<InvoiceDto>(url))!.Status);
+        Assert.Equal(400, await admin.PostAsync(url + "/cancel", null).Status());
+    }
+
+    [Fact]
+    public async Task DashboardCountsTheTenantsProducts()
+    {
+        var (admin, vase) = await app.Shop();
+        var sold = vase with { StatusDefinitionId = await TestApp.Define(admin, "Status", "Sold") };
+        foreach (var product in new[] { vase, vase, sold }) await admin.PostAsJsonAsync("/api/products", product);
+        var summary = (await admin.GetFromJsonAsync<DashboardSummaryDto>("/api/dashboard"))!;
+        Assert.Equal(3, summary.TotalProductCount);
+        Assert.Equal([new("Available", 2), new("Sold", 1)], summary.ProductCountByStatus.OrderBy(s => s.StatusName));
+        Assert.Equal([new CreatorAvailableCountDto("Ann", 2)], summary.AvailableByCreator);
     }
 }
 
