@@ -120,8 +120,7 @@ public class ProductService(AppDbContext db, ICurrentTenantService current, IPri
             (dto.HeightCm, dto.DiagonalCm, dto.BasePrice, dto.FinalPrice, DateTime.UtcNow);
         if (p.Code == "")
         {
-            p.SequenceNumber = await db.Products.Where(x => x.TenantId == p.TenantId)
-                .MaxAsync(x => (int?)x.SequenceNumber) + 1 ?? 1;
+            p.SequenceNumber = await Products().MaxAsync(x => (int?)x.SequenceNumber) + 1 ?? 1;
             p.Code = coding.GenerateCode(new(creator.CodePrefix, type.CodePrefix, size.CodePrefix, p.SequenceNumber));
         }
         await db.SaveChangesAsync();
