@@ -1,5 +1,3 @@
-using PotterySaas.Application.Dtos.Invoices;
-
 namespace PotterySaas.Application.Dtos.Invoices;
 
 /// <summary>
